@@ -35,6 +35,7 @@ public class GUIManager : MonoBehaviour
 	       }
 	       ObstacleManager.Instance.StartGenerateObstacles();
 			NoteManager.Instance.StartGenerateNotes();
+			ShowMenu(Menu);
 	   }
 	
 	public void ButtonDown(Transform button)
