@@ -41,9 +41,11 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
 	public GPLeaderBoard GetLeaderBoard(string id) { return LeaderBoards.Find(b => b.id == id); }
 
+	GPScore Best(string name) { return LeaderBoards.Find(b => b.name == name).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL); }
+
 	public void submitScore(string name, int score)
 	{
-		GPScore best = LeaderBoards.Find(b => b.name == name).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+		GPScore best = Best(name);
 		if (score > best.score) best.score = score;
 		Debug.Log("Google Play: " + score + " submitted to " + name);
 		dispatch("score_submited");
@@ -51,11 +53,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
 	public void loadLeaderBoards() { dispatch("leaderboards_loeaded"); }
 
-	public void showLeaderBoard(string name)
-	{
-		GPScore best = LeaderBoards.Find(b => b.name == name).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
-		Debug.Log("Google Play: board " + name + ", your best " + best.score);
-	}
+	public void showLeaderBoard(string name) { Debug.Log("Google Play: board " + name + ", your best " + Best(name).score); }
 }
 
 public static class AndroidToast
