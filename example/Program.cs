@@ -139,7 +139,7 @@ public static class Program
 		return button;
 	}
 
-	static Transform Named(string name)
+	public static Transform Named(string name)
 	{
 		GameObject found = Engine.Objects.Find(g => g.name == name);
 		return found == null ? null : found.transform;

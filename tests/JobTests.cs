@@ -37,7 +37,6 @@ public class JobTests : IDisposable
 	static int Shown { get { return int.Parse(Score.ScoreText.text); } }
 	static AudioSource[] Music { get { return BackMusic.Instance.GetComponents<AudioSource>(); } }
 	static Transform Moving { get { return ObstacleManager.Instance.Obstacles.FirstOrDefault(o => o.position.x < 12); } }
-	static GameObject Named(string name) { return Engine.Objects.Find(g => g.name == name); }
 	int Count(string text) { return printed.ToString().Split(text).Length - 1; }
 
 	void Do(string commands)
@@ -87,7 +86,7 @@ public class JobTests : IDisposable
 	{
 		Do("click Start; wait 0.5; click sound_off");
 		Assert.False(Music[1].mute);
-		Assert.True(Named("sound_off").activeSelf);
+		Assert.True(Program.Named("sound_off").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -262,8 +261,8 @@ public class JobTests : IDisposable
 		Assert.True(Player.audio.mute);
 		Relaunch();
 		Assert.True(Music.All(track => track.mute));
-		Assert.True(Named("sound_on").activeSelf);
-		Assert.False(Named("sound_off").activeSelf);
+		Assert.True(Program.Named("sound_on").gameObject.activeSelf);
+		Assert.False(Program.Named("sound_off").gameObject.activeSelf);
 		Do("click sound_on");
 		Assert.False(Music[1].mute);
 		Assert.False(Player.audio.mute);
@@ -341,8 +340,8 @@ public class JobTests : IDisposable
 	public void SigningInWithAHigherOnlineBestMakesItTheBest()
 	{
 		Do("online 500; click gps");
-		Assert.False(Named("gps").activeSelf);
-		Assert.True(Named("LB").activeSelf);
+		Assert.False(Program.Named("gps").gameObject.activeSelf);
+		Assert.True(Program.Named("LB").gameObject.activeSelf);
 		Assert.Equal(500, Score.GetScoreHigh());
 		Assert.Equal("500", Score.HighText.text);
 		Do("click LB");
