@@ -12,7 +12,7 @@ public class BackMusic : MonoBehaviour
     
     private AudioSource Solo;
     private AudioSource MainTheme;
-    private int instances = 0;
+    private static int instances = 0;
     public AudioSource Player;
 
     private static BackMusic MyInstance = null;

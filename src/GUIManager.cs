@@ -143,8 +143,8 @@ public class GUIManager : MonoBehaviour
 		}
 		NoteManager.Instance.StartGenerateNotes();
 		ObstacleManager.Instance.StartGenerateObstacles();
-		// pause is set only by the Pause button. Closing the start or death menu goes through
-		// RePlay instead of Play.
+		// pause is set only by the Pause button and Escape. Closing the start or death menu goes
+		// through RePlay instead of Play.
 		if(pause){
 			PlayerManager.Instance.Play();
 		}else{
@@ -173,6 +173,7 @@ public class GUIManager : MonoBehaviour
 		ScoreManager.Instance.Pause();
 		BackgroundManager.Instance.Pause();
 		ShowMenu(Menu);
+		pause=true;
 	}
 	
 	public bool GetGame(){

@@ -65,7 +65,7 @@ public class ObstacleManager : MonoBehaviour
 			Obstacles[Index].position = new Vector2 (Obstacles[Index].position.x,Random.Range(MinY,MaxY));
 		}
 		Move=true;
-		if(Index!=0){
+		if(Index!=0 && !pause){
 			an[Index-1].speed=1;
 			}
 	}

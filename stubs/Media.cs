@@ -11,7 +11,7 @@ namespace UnityEngine
 
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public void SetTrigger(string name) { parameters[name] = true; }
+		public void SetTrigger(string name) { parameters[name] = true; Debug.Log("Animation: " + name); }
 	}
 
 	public class AudioClip : Object

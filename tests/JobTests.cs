@@ -247,9 +247,11 @@ public class JobTests : IDisposable
 			Assert.False(Gui.GetGame());
 			Assert.Equal(score, Shown);
 			Assert.Equal(note, NoteManager.Instance.Notes[0].position.x);
+			int restarts = Count("Animation: Start");
 			Do("click Start; wait 2.1");
 			Assert.True(Gui.GetGame());
 			Assert.True(Shown > score);
+			Assert.Equal(restarts, Count("Animation: Start"));
 		}
 	}
 
