@@ -55,7 +55,7 @@ public class InputManager : MonoBehaviour
 		else if(Input.GetKey(KeyCode.Space)){
 			// This fires every frame Space is held, but only in frames where the mouse button
 			// neither went down nor came up.
-			PlayerManager.Instance.pidkat();
+			PlayerManager.Instance.PlayerSlide();
 		}
 	
 		}
@@ -76,12 +76,12 @@ public class InputManager : MonoBehaviour
 				}else if(touch.phase == TouchPhase.Moved && button==null && PlayerCanJump){
 					EndPos = MyCamera.ScreenToWorldPoint(touch.position);
 					// Accuracy is in world units. With Accuracy 1, a drag of 1 unit up jumps and 1
-					// unit down calls pidkat. Later moves in the same touch are ignored.
+					// unit down calls PlayerSlide. Later moves in the same touch are ignored.
 					if(Mathf.Abs(EndPos.y-StartPos.y)>=Accuracy){
 						if(Mathf.Sign(EndPos.y-StartPos.y)>0){
 							PlayerManager.Instance.PlayerJump();
 						} else{
-							PlayerManager.Instance.pidkat();
+							PlayerManager.Instance.PlayerSlide();
 						}
 					PlayerCanJump=false;
 					}

@@ -77,7 +77,7 @@ public class PlayerManager : MonoBehaviour {
 	public ParticleSystem deffTrapFX;
 	public Transform stupid;
 
-	private bool pdkat = false;
+	private bool sliding = false;
 	public ParticleSystem smoke;
 	
 	private bool rateUs = true;
@@ -230,7 +230,7 @@ public class PlayerManager : MonoBehaviour {
 	
 	void Update() {
 
-		if(!pdkat && !pause) {
+		if(!sliding && !pause) {
 
 			anim.SetFloat("UpSpeed", Player.rigidbody2D.velocity.y);
 
@@ -244,7 +244,7 @@ public class PlayerManager : MonoBehaviour {
 		// collider.
 		if(OnGround || !SecondJump) {
 
-			if(GUIManager.Instance.GetGame() && !pdkat) {
+			if(GUIManager.Instance.GetGame() && !sliding) {
 
 				Player.rigidbody2D.AddForce(Vector2.up * JumpPower);
 
@@ -582,18 +582,18 @@ public class PlayerManager : MonoBehaviour {
 
 	}
 
-	public void pidkat() {
+	public void PlayerSlide() {
 
-		// The !pdkat check means only one pdtime runs at a time, so the collider swap cannot
+		// The !sliding check means only one SlideTimer runs at a time, so the collider swap cannot
 		// overlap.
-		if(GUIManager.Instance.GetGame() && OnGround && !pdkat) {
+		if(GUIManager.Instance.GetGame() && OnGround && !sliding) {
 
-		pdkat = true;
+		sliding = true;
 
 		anim.SetTrigger("pidkat");
 
-		// This is started by name. Renaming pdtime breaks the slide without a compile error.
-		StartCoroutine("pdtime");
+		// This is started by name. Renaming SlideTimer breaks the slide without a compile error.
+		StartCoroutine("SlideTimer");
 
 		smoke.Play();
 
@@ -603,7 +603,7 @@ public class PlayerManager : MonoBehaviour {
 
 	}
 
-	IEnumerator pdtime() {
+	IEnumerator SlideTimer() {
 		
 		box.enabled = false;
 
@@ -631,7 +631,7 @@ public class PlayerManager : MonoBehaviour {
 
 		boxs[0].enabled = false;
 
-		pdkat = false;
+		sliding = false;
 		
 	}
 
