@@ -9,7 +9,7 @@ public class PlayerManager : MonoBehaviour {
 	public SpriteRenderer changeGuitar;
 
 	private int deaths = 0;
-	private bool CanShowAdd = false;
+	private bool CanShowAd = false;
 	private bool MoreApps = false;
 
 	private static PlayerManager MyInstance = null;
@@ -30,9 +30,9 @@ public class PlayerManager : MonoBehaviour {
 	}
 
 	private string androidAppId = "ANDROID_APP_ID";
-	private string androidSing = "ANDROID_APP_SIGNATURE";
+	private string androidSignature = "ANDROID_APP_SIGNATURE";
 	private string iosAppId = "IOS_APP_ID";
-	private string iosAppSing = "IOS_APP_SIGNATURE";
+	private string iosAppSignature = "IOS_APP_SIGNATURE";
 	
 	public Transform Player;
 	public float JumpPower;
@@ -69,7 +69,7 @@ public class PlayerManager : MonoBehaviour {
 	private float time;
 	private bool pause = false;
 	public bool muteb = false;
-	private bool lol = true;
+	private bool firstPlay = true;
 
 	private BoxCollider2D[] boxs;
 	private BoxCollider2D box;
@@ -84,11 +84,11 @@ public class PlayerManager : MonoBehaviour {
 	
 	void OnEnable() {
 
-		Chartboost.CBBinding.init (androidAppId,androidSing);
+		Chartboost.CBBinding.init (androidAppId,androidSignature);
 		
-		CBManager.didCacheInterstitialEvent += AddLoaded;
-		CBManager.didFailToLoadInterstitialEvent += AddFailedLoaded;
-		CBManager.didCloseInterstitialEvent += AddClosed;
+		CBManager.didCacheInterstitialEvent += AdLoaded;
+		CBManager.didFailToLoadInterstitialEvent += AdFailedLoaded;
+		CBManager.didCloseInterstitialEvent += AdClosed;
 		
 		CBManager.didCloseMoreAppsEvent += CBManager_didCloseMoreAppsEvent;
 		CBManager.didFailToLoadMoreAppsEvent += CBManager_didFailToLoadMoreAppsEvent;
@@ -137,7 +137,7 @@ public class PlayerManager : MonoBehaviour {
 		changeGuitar.sprite = guitars[Random.Range(0, guitars.Length)];
 	}
 
-	IEnumerator wait() {
+	IEnumerator RetryInterstitial() {
 		
 		yield return new WaitForSeconds(5);
 		
@@ -145,7 +145,7 @@ public class PlayerManager : MonoBehaviour {
 		
 	}
 	
-	IEnumerator wait1() {
+	IEnumerator RetryMoreApps() {
 		
 		yield return new WaitForSeconds(20);
 		
@@ -163,7 +163,7 @@ public class PlayerManager : MonoBehaviour {
 	{
 		MoreApps = false;
 		// After a failed load, the next cache attempt is made in 20 seconds.
-		StartCoroutine(wait1());
+		StartCoroutine(RetryMoreApps());
 	}
 
 	void CBManager_didCloseMoreAppsEvent ()
@@ -181,7 +181,7 @@ public class PlayerManager : MonoBehaviour {
 		}
 	}
 
-	private void AddClosed(string other) {
+	private void AdClosed(string other) {
 		
 		CBBinding.cacheInterstitial();
 		
@@ -201,27 +201,27 @@ public class PlayerManager : MonoBehaviour {
 		
 	}
 
-	private void AddLoaded(string other) {
+	private void AdLoaded(string other) {
 		
-		CanShowAdd = true;
+		CanShowAd = true;
 		
 	}
 
-	private void AddFailedLoaded(string other, CBManager.CBImpressionError error) {
+	private void AdFailedLoaded(string other, CBManager.CBImpressionError error) {
 		
-		CanShowAdd = false;
+		CanShowAd = false;
 		// After a failed load, the next cache attempt is made in 5 seconds.
-		StartCoroutine(wait());
+		StartCoroutine(RetryInterstitial());
 		
 	}
 
-	private void ShowAdd() {
+	private void ShowAd() {
 
 		deaths = 0;
 
-		if(CanShowAdd) {
+		if(CanShowAd) {
 			
-			CanShowAdd = false;	
+			CanShowAd = false;	
 			
 			CBBinding.showInterstitial();
 			
@@ -294,10 +294,10 @@ public class PlayerManager : MonoBehaviour {
 
 			deaths++;
 
-			// ShowAdd resets deaths to 0 even when no interstitial is cached, so the count
+			// ShowAd resets deaths to 0 even when no interstitial is cached, so the count
 			// restarts every MustDieToAd deaths.
 			if(deaths == MustDieToAd) {
-				ShowAdd();
+				ShowAd();
 			}
 
 			// rateUs limits the prompt to once per instance. The stored "Rate" key stops it for
@@ -346,7 +346,7 @@ public class PlayerManager : MonoBehaviour {
 			deaths++;
 
 		if(deaths == MustDieToAd) {
-			ShowAdd();
+			ShowAd();
 		}
 
 			if(rateUs && PlayerPrefs.GetInt ("Rate", 0) == 0) {
@@ -393,7 +393,7 @@ public class PlayerManager : MonoBehaviour {
 			deaths++;
 
 			if(deaths == MustDieToAd) {
-				ShowAdd();
+				ShowAd();
 			}
 
 			if(rateUs && PlayerPrefs.GetInt ("Rate", 0) == 0) {
@@ -482,11 +482,11 @@ public class PlayerManager : MonoBehaviour {
 		anim.SetTrigger("Start");
 
 		// The stupid object is hidden only on the first Play or RePlay.
-		if(lol) {
+		if(firstPlay) {
 
 			stupid.gameObject.SetActive(false);
 
-			lol = false;
+			firstPlay = false;
 
 		}
 
@@ -503,11 +503,11 @@ public class PlayerManager : MonoBehaviour {
 
 		anim.enabled = true;
 
-		if(lol) {
+		if(firstPlay) {
 			
 			stupid.gameObject.SetActive(false);
 			
-			lol = false;
+			firstPlay = false;
 			
 		}
 
