@@ -8,7 +8,7 @@ public class BackMusic : MonoBehaviour
     public Transform son;
     public Transform soff;
     
-    private bool muteb;
+    private bool muted;
     
     private AudioSource Solo;
     private AudioSource MainTheme;
@@ -74,7 +74,7 @@ public class BackMusic : MonoBehaviour
     public void PlaySolo()
     {
         // While muted, no track is unmuted here. DisMute later picks the right track from godmode.
-        if (!muteb)
+        if (!muted)
         {
             MainTheme.mute = true;
             Solo.mute = false;
@@ -86,7 +86,7 @@ public class BackMusic : MonoBehaviour
     /// </summary>
     public void StopSolo()
     {
-        if (!muteb)
+        if (!muted)
         {
             MainTheme.mute = false;
             Solo.mute = true;
@@ -103,7 +103,7 @@ public class BackMusic : MonoBehaviour
         soff.gameObject.SetActive(false);
         son.gameObject.SetActive(true);
         
-        muteb = true;
+        muted = true;
         MainTheme.mute = true;
         Solo.mute = true;
 
@@ -122,7 +122,7 @@ public class BackMusic : MonoBehaviour
     {
         son.gameObject.SetActive(false);
         soff.gameObject.SetActive(true);
-        muteb = false;
+        muted = false;
         Player.mute = false;
         if (PlayerManager.Instance.godmode)
         {

@@ -18,7 +18,6 @@ public class BackgroundManager : MonoBehaviour {
 	public Material Fruit;
 
 	private bool pause = true;
-	private Vector2 temp = new Vector2 (1, 0);
 
     #region Singleton Class:BackgroundManager
     private static BackgroundManager MyInstance = null;

@@ -166,7 +166,7 @@ public class GUIManager : MonoBehaviour
 		StartCoroutine(MoveMenuUp(menu));
 	}
 	
-	public void PauseMy(){
+	public void PauseGame(){
 		PlayerManager.Instance.Pause();
 		ObstacleManager.Instance.Pause();
 		NoteManager.Instance.Pause();

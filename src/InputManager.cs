@@ -18,7 +18,7 @@ public class InputManager : MonoBehaviour
 		// Escape is also the Android back key. It pauses only while a round is running, so it
 		// cannot reopen a menu that is already shown.
 		if (Input.GetKeyDown (KeyCode.Escape) && GUIManager.Instance.GetGame ()) {
-			GUIManager.Instance.PauseMy ();
+			GUIManager.Instance.PauseGame ();
 		}
 		if(useTouch){
 			GetTouches();

@@ -33,7 +33,7 @@ public class MyGps : MonoBehaviour {
 		SA_Singleton<GooglePlayConnection>.instance.addEventListener ("player_connected", OnPlayerConnected);
 		SA_Singleton<GooglePlayConnection>.instance.addEventListener ("player_disconnected", OnPlayerDisconnected);
 		SA_Singleton<GooglePlayManager>.instance.addEventListener("score_submited", OnScoreSubmited);
-		SA_Singleton<GooglePlayManager>.instance.addEventListener("leaderboards_loeaded", OnLeadLoad);
+		SA_Singleton<GooglePlayManager>.instance.addEventListener("leaderboards_loeaded", OnLeaderBoardsLoaded);
 		
 		// A connection made before these listeners were added would not raise player_connected
 		// again, so the handler is called directly.
@@ -66,24 +66,23 @@ public class MyGps : MonoBehaviour {
 	/// <summary>
 	/// The score is dropped without notice when not connected.
 	/// </summary>
-	public void Post(int a){
+	public void Post(int score){
 		if(GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED) {
 		
-		SA_Singleton<GooglePlayManager>.instance.submitScore(LEADERBOARD_NAME, a);
+		SA_Singleton<GooglePlayManager>.instance.submitScore(LEADERBOARD_NAME, score);
 		}
 	}
 	
-	public bool IsCon(){
+	public bool IsConnected(){
 		if(GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED) {
 			return true;
 		}
 		return false;
 	}
 	
-	void OnLeadLoad(){
-		GPLeaderBoard lb = null;
+	void OnLeaderBoardsLoaded(){
 		// The board is looked up by ID here, while showing and submitting use LEADERBOARD_NAME.
-		lb = SA_Singleton<GooglePlayManager>.instance.GetLeaderBoard(LEADERBOARD_ID);
+		GPLeaderBoard lb = SA_Singleton<GooglePlayManager>.instance.GetLeaderBoard(LEADERBOARD_ID);
 		if(lb!=null){
 			GPScore score = lb.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
 			// Keeps the local and online best in step. A higher online score replaces the local

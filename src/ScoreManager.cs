@@ -66,16 +66,16 @@ public class ScoreManager : MonoBehaviour
 		score=0;
 	}
 
-	public void IncScore(int a){
-		score+=a;
+	public void IncScore(int points){
+		score+=points;
 	}
 
 	public int GetScoreHigh(){
 		return high;
 	}
 
-	public void SetHighScore(int a){
-		high=a;
+	public void SetHighScore(int best){
+		high=best;
 		PlayerPrefs.SetInt("HighScore",high);
 		PlayerPrefs.Save();
 	}
